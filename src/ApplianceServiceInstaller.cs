@@ -56,7 +56,7 @@ namespace TorvoTra.ApplianceServiceInstaller
             ServiceController[] systemServices = ServiceController.GetServices();
             foreach (ServiceController service in systemServices)
             {
-                if (service.ServiceName == "ApplianceService")
+                if (service.ServiceName == serviceName)
                 {
                     if (service.Status.Equals(ServiceControllerStatus.Running))
                     {
